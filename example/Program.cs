@@ -32,8 +32,7 @@ public static class Program
         SceneManager.scenes[0] = HomeScene;
         SceneManager.scenes[1] = GameScene;
         SceneManager.LoadScene(0);
-        Engine.Frame();
-        Engine.Frame();
+        Line("frames 1");
     }
 
     /// <summary>
@@ -80,7 +79,8 @@ public static class Program
         }
         for (int i = 0; i < frames && !Application.quit; i++)
         {
-            Engine.Frame();
+            // a scene that has just loaded starts before the next input, as its first frame shows
+            if (Engine.Frame()) Engine.Frame();
         }
     }
 

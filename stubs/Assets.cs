@@ -76,10 +76,12 @@ namespace UnityEngine
     {
         public string error;
         byte[] bytes;
+        string url;
 
         /// <summary>Downloads at once: the download is done when the coroutine that yields it resumes.</summary>
         public WWW(string url)
         {
+            this.url = url;
             try
             {
                 bytes = url.StartsWith("file://") ? File.ReadAllBytes(new Uri(url).LocalPath) : new HttpClient().GetByteArrayAsync(url).Result;
@@ -91,8 +93,9 @@ namespace UnityEngine
         }
 
         public string text => Encoding.UTF8.GetString(bytes);
-        /// <summary>A PNG's size, read from its header.</summary>
-        public Texture2D texture => new Texture2D(BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(20)));
+        /// <summary>A PNG's size, read from its header, and the name of its file.</summary>
+        public Texture2D texture =>
+            new Texture2D(BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(20))) { name = Path.GetFileName(url) };
     }
 }
 

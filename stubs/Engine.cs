@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -223,8 +224,8 @@ namespace UnityEngine
             foreach (Transform t in asset.transform.Subtree()) objects.Remove(t.gameObject);
         }
 
-        /// <summary>The host's: runs one frame.</summary>
-        public static void Frame()
+        /// <summary>The host's: runs one frame; true when a scene was loaded at its end.</summary>
+        public static bool Frame()
         {
             Time.frameCount++;
             Input.BeginFrame();
@@ -249,14 +250,16 @@ namespace UnityEngine
             Physics.Contacts();
             foreach (GameObject o in destroying.ToList()) Kill(o);
             destroying.Clear();
-            if (SceneManagement.SceneManager.pending >= 0)
+            int scene = SceneManager.pending;
+            if (scene >= 0)
             {
                 foreach (GameObject o in objects.Where(o => o.transform.parent == null && !o.keep).ToList()) Kill(o);
-                SceneManagement.SceneManager.active = SceneManagement.SceneManager.pending;
-                SceneManagement.SceneManager.pending = -1;
-                SceneManagement.SceneManager.scenes[SceneManagement.SceneManager.active]();
+                SceneManager.active = scene;
+                SceneManager.pending = -1;
+                SceneManager.scenes[scene]();
             }
             Input.EndFrame();
+            return scene >= 0;
         }
 
         /// <summary>The components of the scene's active objects, newest first (as Unity's player tends to call them).</summary>
