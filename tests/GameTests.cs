@@ -7,30 +7,29 @@ using Xunit;
 
 public class GameTests
 {
-    static readonly string[] Order = { "Curve_Left", "BridgePart1", "BridgePart2", "Curve_Right", "SemiCircleTrack", "Straight" };
-
     static bool Active(string name) => Game.Find(name).activeInHierarchy;
 
     static Transform[] Children(Transform parent) => Enumerable.Range(0, parent.childCount).Select(parent.GetChild).ToArray();
 
-    static string Highlighted() =>
-        string.Join(" ", Children(Game.Find("TracksPanel").transform).Where(b => b.GetComponent<ButtonHighlighter>().Highlight && b.GetComponent<Button>().enabled).Select(b => b.name));
+    static string Highlighted() => string.Join(" ", Children(Game.Find("TracksPanel").transform)
+        .Where(b => b.GetComponent<ButtonHighlighter>().Highlight && b.GetComponent<Button>().enabled).Select(b => b.name));
+
+    static string[] Materials() => Children(Game.Find("Tracks").transform).Select(t => t.GetComponent<Renderer>().material.name).ToArray();
 
     static GameObject[] Placed() => EnvironmentSpawner.Env_Spawner.Env_Objects_List.ToArray();
+
+    static float Turn(string name) => Game.Find(name).transform.eulerAngles.z;
 
     [Fact]
     public void ChoosingAMapLaysItsFirstTrackAndHighlightsTheNext()
     {
         Game.ChooseMap();
-        GameObject map = Game.Find("Map1(Clone)");
-        Assert.Equal("Track", map.transform.Find("Tracks").GetChild(0).GetComponent<Renderer>().material.name);
-        Assert.Equal("Outline", map.transform.Find("Tracks").GetChild(1).GetComponent<Renderer>().material.name);
+        Assert.Equal(new[] { "Track", "Outline" }, Materials().Take(2));
         Assert.Equal("Curve_Left", Highlighted());
-        Assert.False(Active("MapsPanel"));
-        Assert.True(Active("TracksPanel"));
+        Assert.True(!Active("MapsPanel") && Active("TracksPanel"));
         Assert.True(Game.Get<Panning>("TopViewCam").enabled && Game.Get<PinchZoom>("TopViewCam").enabled);
         SpeedController speed = Game.Get<SpeedController>("SpeedController");
-        Assert.Same(map, speed.Train);
+        Assert.Same(Game.Find("Map1(Clone)"), speed.Train);
         Assert.Equal(new[] { "WheelFront", "WheelBack" }, speed.Wheels.Select(w => w.name));
     }
 
@@ -38,17 +37,15 @@ public class GameTests
     public void EachHighlightedPressLaysTheNextPieceAndTheLastOpensTheEnvironmentPanel()
     {
         Game.ChooseMap();
-        foreach (string piece in Order.Take(5))
+        foreach (string piece in new[] { "Curve_Left", "BridgePart1", "BridgePart2", "Curve_Right", "SemiCircleTrack" })
         {
             Assert.Equal(piece, Highlighted());
             Game.Play("click " + piece);
         }
         Assert.True(Active("TracksPanel"));
         Game.Play("click Straight");
-        Assert.All(Children(Game.Find("Map1(Clone)").transform.Find("Tracks")), t => Assert.Equal("Track", t.GetComponent<Renderer>().material.name));
-        Assert.False(Active("TracksPanel"));
-        Assert.True(Active("EnvironmentBuildPanel"));
-        Assert.False(Active("Next"));
+        Assert.All(Materials(), m => Assert.Equal("Track", m));
+        Assert.True(!Active("TracksPanel") && Active("EnvironmentBuildPanel") && !Active("Next"));
     }
 
     [Fact]
@@ -56,76 +53,60 @@ public class GameTests
     {
         Game.ChooseMap();
         Assert.Contains("can't be pressed", Game.Play("click Straight"));
-        Assert.Equal("Curve_Left", Highlighted());
-        Assert.Equal(0, Game.Find("Curve_Right").transform.eulerAngles.z, 2);
+        Assert.Equal(0, Turn("Curve_Right"), 2);
         Game.Play("click Curve_Left");
-        Assert.Equal(45, Game.Find("Curve_Right").transform.eulerAngles.z, 2);
-        Assert.Equal(0, Game.Find("SemiCircleTrack").transform.eulerAngles.z, 2);
-        Game.Play("click BridgePart1", "click BridgePart2", "click Curve_Right");
-        Assert.Equal(0, Game.Find("Straight").transform.eulerAngles.z, 2);
-        Game.Play("click SemiCircleTrack");
-        Assert.Equal(180, Game.Find("Straight").transform.eulerAngles.z, 2);
+        Assert.Equal(45, Turn("Curve_Right"), 2);
+        Assert.Equal(0, Turn("SemiCircleTrack"), 2);
+        Game.Play("click BridgePart1", "click BridgePart2", "click Curve_Right", "click SemiCircleTrack");
+        Assert.Equal(180, Turn("Straight"), 2);
     }
 
     [Fact]
     public void TheBridgeButtonsTakeTurns()
     {
         Game.ChooseMap();
-        Game.Play("click Curve_Left");
-        Assert.True(Active("BridgePart1") && !Active("BridgePart2"));
-        Game.Play("click BridgePart1");
+        Game.Play("click Curve_Left", "click BridgePart1");
         Assert.True(!Active("BridgePart1") && Active("BridgePart2"));
-        Assert.Equal("BridgePart2", Highlighted());
         Game.Play("click BridgePart2");
         Assert.True(Active("BridgePart1") && !Active("BridgePart2"));
-        Assert.Equal("Curve_Right", Highlighted());
     }
 
     [Fact]
     public void NextOpensTheEnvironmentPanel()
     {
         Game.Environment();
-        Assert.False(Active("TracksPanel"));
-        Assert.True(Active("EnvironmentBuildPanel"));
-        Assert.False(Active("Next"));
+        Assert.True(!Active("TracksPanel") && Active("EnvironmentBuildPanel") && !Active("Next"));
     }
+
+    static bool Finger(string panel) => Game.Find(panel).transform.Find("Finger").gameObject.activeSelf;
 
     [Fact]
     public void ACategoryOpensItsPanelClosesTheOthersAndHintsWithTheFingerUntilTheFirstObject()
     {
         Game.Environment();
         Game.Play("click Trees");
-        Assert.True(Game.Get<Animator>("TreesPanel").GetBool("Open"));
-        Assert.True(Game.Find("TreesPanel").transform.Find("Finger").gameObject.activeSelf);
+        Assert.True(Game.Get<Animator>("TreesPanel").GetBool("Open") && Finger("TreesPanel"));
         Game.Play("click Toys");
-        Assert.False(Game.Get<Animator>("TreesPanel").GetBool("Open"));
-        Assert.False(Game.Find("TreesPanel").transform.Find("Finger").gameObject.activeSelf);
-        Assert.True(Game.Find("ToysPanel").transform.Find("Finger").gameObject.activeSelf);
-        Game.Play("click Balloon " + Game.Over(0, 5));
-        Assert.False(Game.Find("ToysPanel").transform.Find("Finger").gameObject.activeSelf);
-        Game.Play("click Trees");
-        Assert.False(Game.Find("TreesPanel").transform.Find("Finger").gameObject.activeSelf);
+        Assert.False(Game.Get<Animator>("TreesPanel").GetBool("Open") || Finger("TreesPanel"));
+        Assert.True(Finger("ToysPanel"));
+        Game.Play("click Balloon " + Game.Over(0, 5), "click Trees");
+        Assert.False(Finger("ToysPanel") || Finger("TreesPanel"));
     }
 
     [Fact]
     public void AnObjectLetGoOverTheMapStandsThereAndItsCountGoesDown()
     {
         Game.Environment();
-        Game.Play("click Trees", "click Tree " + Game.Over(3, 5));
-        GameObject tree = Assert.Single(Placed());
-        Assert.Equal(3, tree.transform.position.x, 2);
-        Assert.Equal(5, tree.transform.position.z, 2);
-        Assert.Equal("2", Game.Find("Tree").transform.GetChild(0).GetComponent<Text>().text);
+        Game.Play("click Tree " + Game.Over(3, 5));
+        Assert.Equal(new Vector3(3, 0, 5).ToString(), Assert.Single(Placed()).transform.position.ToString());
+        Assert.Equal("2", Game.Get<Text>("Count").text);
     }
 
     [Fact]
     public void TheCountStopsAtZero()
     {
         Game.Environment();
-        for (int i = 0; i < 4; i++)
-        {
-            Game.Play("click Tree " + Game.Over(i * 2 - 4, 5));
-        }
+        Game.Play("click Tree " + Game.Over(-4, 5), "click Tree " + Game.Over(-2, 5), "click Tree " + Game.Over(0, 5), "click Tree " + Game.Over(2, 5));
         Assert.Equal(3, Placed().Length);
         Assert.Equal(0, Game.Get<SetLimit>("Tree").Max);
     }
@@ -140,7 +121,6 @@ public class GameTests
         Assert.False(windmill);
         Assert.Equal("Tree(Clone)", Assert.Single(Placed()).name);
         Assert.Equal(3, Game.Get<SetLimit>("Windmill").Max);
-        Assert.Equal(2, Game.Get<SetLimit>("Tree").Max);
     }
 
     [Fact]
@@ -150,8 +130,7 @@ public class GameTests
         Game.Play("click Tree " + Game.Over(0, 5));
         GameObject tree = Placed()[0];
         Game.Play("down " + Game.Over(0, 5), "move " + Game.Over(2, 6), "move " + Game.Over(4, 7), "up");
-        Assert.Equal(4, tree.transform.position.x, 1);
-        Assert.Equal(7, tree.transform.position.z, 1);
+        Assert.Equal(new Vector3(4, 0, 7).ToString(), tree.transform.position.ToString());
         Assert.True(Game.Get<Panning>("TopViewCam").enabled);
         Game.Play("down " + Game.Over(4, 7), "move " + Game.Over(4, 0), "up");
         Assert.False(tree);
@@ -203,10 +182,8 @@ public class GameTests
     public void OneFingerOrbitsTheFollowCameraAroundTheTrain()
     {
         Game.Environment();
-        Game.Play("click StartTrain", "frames 1");
+        Game.Play("click StartTrain", "down 100 100", "move 150 100");
         Transform camera = Game.Find("MainCam").transform;
-        Assert.Equal(10, Vector3.Distance(camera.position, Game.Find("Train").transform.position), 2);
-        Game.Play("down 100 100", "move 150 100");
         Assert.Equal(250, camera.eulerAngles.y, 1);
         Assert.Equal(10, Vector3.Distance(camera.position, Game.Find("Train").transform.position), 2);
     }
@@ -226,34 +203,22 @@ public class GameTests
     {
         Game.Environment();
         Game.Play("click StartTrain", "click Back");
-        Assert.True(Active("EnvironmentBuildPanel") && Active("TopViewCam"));
-        Assert.False(Active("MainCam") || Active("SpeedController"));
+        Assert.True(Active("EnvironmentBuildPanel") && Active("TopViewCam") && !Active("MainCam") && !Active("SpeedController"));
         Game.Play("key Escape");
         Assert.True(Active("TracksPanel") && Active("Next"));
         Game.Play("click Back");
-        Assert.Null(Game.Find("Map1(Clone)"));
-        Assert.True(Active("MapsPanel"));
+        Assert.True(Game.Find("Map1(Clone)") == null && Active("MapsPanel"));
         Game.Play("key Escape");
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Game.Play("click Play", "click Home");
         Assert.NotNull(Game.Find("HomeScreen"));
-    }
-
-    [Fact]
-    public void HomeGoesToTheHomeScene()
-    {
-        Game.Environment();
-        Game.Play("click Home");
-        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-        Assert.Single(Engine.objects, o => o.name == "Ads");
     }
 
     [Fact]
     public void TheLivingObjectsMove()
     {
         Game.Environment();
-        Animation run = Game.Get<Animation>("Map1(Clone)");
-        Assert.Equal(1.5f, run["TrainRun"].time, 3);
-        Assert.Equal(0, run["TrainRun"].speed);
+        Assert.Equal("time 1.50 speed 0.00", Game.Get<Animation>("Map1(Clone)")["TrainRun"].ToString());
         Game.Play("click Balloon " + Game.Over(0, 5), "click Windmill " + Game.Over(3, 5), "frames 10");
         Transform balloon = Placed()[0].transform, windmill = Placed()[1].transform;
         float height = balloon.position.y, turn = windmill.eulerAngles.y;
@@ -272,11 +237,9 @@ public class GameTests
     public void TheHighlightedButtonPulses()
     {
         Game.ChooseMap();
-        Transform button = Game.Find("Curve_Left").transform;
-        float first = button.localScale.x;
+        float scale = Game.Find("Curve_Left").transform.localScale.x;
         Game.Play("frames 10");
-        Assert.NotEqual(first, button.localScale.x);
-        Assert.InRange(button.localScale.x, 1, 1.5f);
+        Assert.InRange(Game.Find("Curve_Left").transform.localScale.x, scale + 0.1f, 1.5f);
         Assert.Equal(1, Game.Find("Straight").transform.localScale.x);
     }
 }

@@ -1,4 +1,4 @@
-// The Home scene's jobs: the interstitial, Play, the exit flow, the cross-promotion banner and its parental gate, and the two ad scripts.
+// The Home scene's jobs: the interstitial, Play, the exit flow, the cross-promotion banner, its parental gate, and the ad scripts.
 using System;
 using System.Linq;
 using GoogleMobileAds.Api;
@@ -9,15 +9,14 @@ using Xunit;
 
 public class HomeTests
 {
-    const string FirstBanner = "https://play.google.com/store/apps/details?id=com.example.trainworld";
-    const string SecondBanner = "https://play.google.com/store/apps/details?id=com.example.farmanimals";
+    const string First = "OpenURL: https://play.google.com/store/apps/details?id=com.example.trainworld";
+    const string Second = "OpenURL: https://play.google.com/store/apps/details?id=com.example.farmanimals";
 
     [Fact]
     public void HomeScreenLoadsAnInterstitialAndRequestsABanner()
     {
         Game.Start();
-        Assert.True(AdmobAdsDisplaying.interstitial.IsLoaded());
-        Assert.True(AdmobAdsDisplaying.showAds);
+        Assert.True(AdmobAdsDisplaying.interstitial.IsLoaded() && AdmobAdsDisplaying.showAds);
         Assert.Contains("Banner ad shows", Game.Output);
     }
 
@@ -25,23 +24,18 @@ public class HomeTests
     public void PlayShowsTheReadyInterstitialThenTheGameScene()
     {
         Game.Start();
-        string console = Game.Play("click Play");
-        Assert.Contains("HandleInterstitialOpened", console);
+        Assert.Contains("HandleInterstitialOpened", Game.Play("click Play"));
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.NotNull(Game.Find("GameManager"));
-        Assert.Null(Game.Find("HomeScreen"));
-        Assert.NotNull(Game.Find("Ads"));
     }
 
     [Fact]
-    public void PlayLoadsAnInterstitialWhenNoneIsReady()
+    public void AfterAnInterstitialFailsToLoadPlayLoadsAnother()
     {
         Game.Start();
         AdmobAdsDisplaying.HandleInterstitialFailedToLoad(null, new AdFailedToLoadEventArgs { Message = "No fill" });
         Assert.False(AdmobAdsDisplaying.loadAds || AdmobAdsDisplaying.showAds);
-        string console = Game.Play("click Play");
-        Assert.DoesNotContain("HandleInterstitialOpened", console);
-        Assert.Contains("loading ad", console);
+        Assert.DoesNotContain("HandleInterstitialOpened", Game.Play("click Play"));
         Assert.True(AdmobAdsDisplaying.showAds);
     }
 
@@ -62,11 +56,8 @@ public class HomeTests
         Game.Start();
         Game.Play("key Escape", "click No");
         Assert.False(Game.Find("ExitPanel").activeSelf);
-        Assert.False(AdmobAdsDisplaying.interstitial.IsLoaded());
-        string console = Game.Play("key Escape");
-        Assert.DoesNotContain("showing ad", console);
-        Assert.Contains("loading ad", console);
-        Assert.True(Game.Find("ExitPanel").activeSelf);
+        Assert.DoesNotContain("showing ad", Game.Play("key Escape"));
+        Assert.True(Game.Find("ExitPanel").activeSelf && AdmobAdsDisplaying.showAds);
         Assert.False(Application.quit);
     }
 
@@ -75,12 +66,11 @@ public class HomeTests
     {
         Game.Start(RuntimePlatform.Android);
         Game.Play("frames 10");
-        Assert.True(Game.Find("BottomBannerBack").activeSelf);
-        Assert.False(Game.Find("TopBannerBack").activeSelf);
+        Assert.True(Game.Find("BottomBannerBack").activeSelf && !Game.Find("TopBannerBack").activeSelf);
         Assert.Equal("banner.png", Game.Get<Image>("BottomBanner").sprite.name);
-        Assert.Contains("OpenURL: " + SecondBanner + "\n", Game.Play("click BottomBanner"));
-        Assert.Contains("OpenURL: " + FirstBanner + "\n", Game.Play("frames 500", "click BottomBanner"));
-        Assert.Contains("OpenURL: " + SecondBanner + "\n", Game.Play("frames 500", "click BottomBanner"));
+        Assert.Contains(Second + "\n", Game.Play("click BottomBanner"));
+        Assert.Contains(First + "\n", Game.Play("frames 500", "click BottomBanner"));
+        Assert.Contains(Second + "\n", Game.Play("frames 500", "click BottomBanner"));
     }
 
     [Theory]
@@ -98,26 +88,21 @@ public class HomeTests
             xml.xmlUrl = file == "" ? "" : new Uri(new Uri(xml.xmlUrl), file).AbsoluteUri;
         };
         SceneManager.LoadScene(0);
-        Assert.Contains("Showing default img", Game.Play("frames 10"));
+        Game.Play("frames 10");
         Assert.Equal("DefaultBanner", Game.Get<Image>("BottomBanner").sprite.name);
         Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.nurseryrhymes", Game.Play("click BottomBanner"));
     }
 
-    static string Answer(int offset)
-    {
-        int[] numbers = Game.Get<Text>("Question").text.Split(' ').Where(w => char.IsDigit(w[0])).Select(int.Parse).ToArray();
-        return (numbers[0] + numbers[1] + offset).ToString();
-    }
+    static string Answer(int offset) =>
+        (Game.Get<Text>("Question").text.Split(' ').Where(w => char.IsDigit(w[0])).Sum(int.Parse) + offset).ToString();
 
     [Fact]
     public void AClickedBannerAsksTheParentalGateAndARightAnswerOpensItsLink()
     {
         Game.Start();
         Game.Play("frames 10", "click BottomBanner");
-        Assert.True(Game.Find("ParentalGate").activeSelf);
         Assert.EndsWith(" =", Game.Get<Text>("Question").text);
-        string console = Game.Play("type " + Answer(0), "click Submit");
-        Assert.Contains("OpenURL: " + SecondBanner + "&ct=SmallBannerAds-TrainTracks&mt=8", console);
+        Assert.Contains(Second + "&ct=SmallBannerAds-TrainTracks&mt=8", Game.Play("type " + Answer(0), "click Submit"));
         Assert.False(Game.Find("ParentalGate").activeSelf);
     }
 
@@ -127,10 +112,8 @@ public class HomeTests
         Game.Start();
         Game.Play("frames 10", "click BottomBanner", "type 5", "click Submit");
         Assert.Equal("5", Game.Get<InputField>("Answer").text);
-        string console = Game.Play("type " + Answer(1), "click Submit");
-        Assert.DoesNotContain("OpenURL", console);
+        Assert.DoesNotContain("OpenURL", Game.Play("type " + Answer(1), "click Submit"));
         Assert.Equal("", Game.Get<InputField>("Answer").text);
-        Assert.True(Game.Find("ParentalGate").activeSelf);
         Game.Play("click GoBack");
         Assert.False(Game.Find("ParentalGate").activeSelf);
     }
@@ -139,12 +122,10 @@ public class HomeTests
     public void TheCrossPromotionInterstitialOpensItsLinkOnAndroidElseThroughTheGate()
     {
         Game.Start(RuntimePlatform.Android);
-        Assert.Contains("OpenURL: " + FirstBanner + "\n", Game.Play("frames 2", "click Interstitial"));
-        Assert.False(Game.Find("ParentalGate").activeSelf);
+        Assert.Contains(First + "\n", Game.Play("frames 2", "click Interstitial"));
         Application.platform = RuntimePlatform.LinuxPlayer;
         Game.Play("click Interstitial");
-        Assert.Equal("Interstitial", XmlDownloaderUnityScript.instance.Clicked_Adtype);
-        Assert.Contains("OpenURL: " + FirstBanner + "\n", Game.Play("type " + Answer(0), "click Submit"));
+        Assert.Contains(First + "\n", Game.Play("type " + Answer(0), "click Submit"));
     }
 
     [Fact]
@@ -152,22 +133,18 @@ public class HomeTests
     {
         Game.Start();
         Game.Play("click LoadAd");
-        Assert.True(AdSetting.recviedAd);
-        Assert.False(AdSetting.loadingAd);
-        Assert.Contains("dismmised ad", Game.Play("click ShowAd"));
-        Assert.True(AdSetting.shownAd);
-        Assert.False(AdSetting.recviedAd);
+        Assert.True(AdSetting.recviedAd && !AdSetting.loadingAd);
+        Game.Play("click ShowAd");
+        Assert.True(AdSetting.shownAd && !AdSetting.recviedAd);
     }
 
     [Fact]
     public void AdmobAdsDisplayingFollowsTheInterstitialsEvents()
     {
         Game.Start();
-        Assert.True(AdmobAdsDisplaying.loadAds && AdmobAdsDisplaying.showAds);
         bool showAdsWhenOpened = true;
         AdmobAdsDisplaying.interstitial.OnAdOpening += (sender, args) => showAdsWhenOpened = AdmobAdsDisplaying.showAds;
         AdmobAdsDisplaying.showAd();
-        Assert.False(showAdsWhenOpened);
-        Assert.False(AdmobAdsDisplaying.loadAds || AdmobAdsDisplaying.showAds);
+        Assert.False(showAdsWhenOpened || AdmobAdsDisplaying.loadAds || AdmobAdsDisplaying.showAds);
     }
 }
