@@ -13,6 +13,8 @@ using UnityEngine.UI;
 
 public static class Program
 {
+    static readonly Type UI = typeof(RectTransform);
+
     public static void Main()
     {
         Start();
@@ -164,7 +166,7 @@ public static class Program
 
     static Button NewButton(string name, GameObject parent, Action onClick, params Type[] components)
     {
-        Button button = New(name, parent, components.Concat(new[] { typeof(RectTransform), typeof(Image), typeof(Button) }).ToArray()).GetComponent<Button>();
+        Button button = New(name, parent, components.Concat(new[] { UI, typeof(Image), typeof(Button) }).ToArray()).GetComponent<Button>();
         button.onClick = onClick;
         return button;
     }
@@ -186,27 +188,27 @@ public static class Program
         NewButton("ShowAd", adSetting, AdSetting.showAd);
 
         NewButton("Play", null, home.Play);
-        home.exitPanel = New("ExitPanel", null, typeof(RectTransform));
+        home.exitPanel = New("ExitPanel", null, UI);
         NewButton("Yes", home.exitPanel, home.ExitYes);
         NewButton("No", home.exitPanel, home.ExitNo);
         home.exitPanel.SetActive(false);
 
-        home.XmlCanvas = New("XmlCanvas", null, typeof(RectTransform), typeof(XmlDownloaderUnityScript));
+        home.XmlCanvas = New("XmlCanvas", null, UI, typeof(XmlDownloaderUnityScript));
         XmlDownloaderUnityScript xml = home.XmlCanvas.GetComponent<XmlDownloaderUnityScript>();
         xml.xmlUrl = new Uri(Path.Combine(AppContext.BaseDirectory, "promo", "promo.xml")).AbsoluteUri;
         NewButton("Interstitial", home.XmlCanvas, xml.InterstitialAdsClicked);
 
-        BannerAdsScript banner = New("BannerAds", null, typeof(RectTransform), typeof(BannerAdsScript)).GetComponent<BannerAdsScript>();
+        BannerAdsScript banner = New("BannerAds", null, UI, typeof(BannerAdsScript)).GetComponent<BannerAdsScript>();
         banner.bannerType = BannerAdsScript.BannerType.Bottom;
         banner.Analytics_appname = "TrainTracks";
-        GameObject topBack = New("TopBannerBack", banner.gameObject, typeof(RectTransform), typeof(Image));
-        GameObject bottomBack = New("BottomBannerBack", banner.gameObject, typeof(RectTransform), typeof(Image));
+        GameObject topBack = New("TopBannerBack", banner.gameObject, UI, typeof(Image));
+        GameObject bottomBack = New("BottomBannerBack", banner.gameObject, UI, typeof(Image));
         Set(banner, "topBanner", NewButton("TopBanner", topBack, banner.BannerAdsClicked).GetComponent<Image>());
         Set(banner, "bottomBanner", NewButton("BottomBanner", bottomBack, banner.BannerAdsClicked).GetComponent<Image>());
         Set(banner, "defaultBannerImg", Sprite.Create(new Texture2D(320, 50) { name = "DefaultBanner" }, new Rect(0, 0, 320, 50), new Vector2(0.5f, 0.5f)));
-        banner.ParentalGate = New("ParentalGate", banner.gameObject, typeof(RectTransform));
-        banner.parental_inputtext = New("Answer", banner.ParentalGate, typeof(RectTransform), typeof(InputField)).GetComponent<InputField>();
-        banner.parental_questtext = New("Question", banner.ParentalGate, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
+        banner.ParentalGate = New("ParentalGate", banner.gameObject, UI);
+        banner.parental_inputtext = New("Answer", banner.ParentalGate, UI, typeof(InputField)).GetComponent<InputField>();
+        banner.parental_questtext = New("Question", banner.ParentalGate, UI, typeof(Text)).GetComponent<Text>();
         NewButton("Submit", banner.ParentalGate, banner.parental_Submit);
         NewButton("GoBack", banner.ParentalGate, banner.parental_goback);
         banner.ParentalGate.SetActive(false);
@@ -241,13 +243,13 @@ public static class Program
         manager.trackMat = new Material { name = "Track" };
         manager.outlineMat = new Material { name = "Outline" };
         GameObject map1 = Map(manager.outlineMat);
-        manager.MapsPanel = New("MapsPanel", null, typeof(RectTransform));
+        manager.MapsPanel = New("MapsPanel", null, UI);
         NewButton("Map1", manager.MapsPanel, () => manager.GenerateMap(map1));
 
-        manager.CreateAndPlayScreenPanel = New("CreateAndPlay", null, typeof(RectTransform));
-        manager.WorldBuildPanels = New("WorldBuildPanels", manager.CreateAndPlayScreenPanel, typeof(RectTransform));
-        New("Title", manager.WorldBuildPanels, typeof(RectTransform), typeof(Text)).GetComponent<Text>().text = "Build your track";
-        GameObject tracks = New("TracksPanel", manager.WorldBuildPanels, typeof(RectTransform));
+        manager.CreateAndPlayScreenPanel = New("CreateAndPlay", null, UI);
+        manager.WorldBuildPanels = New("WorldBuildPanels", manager.CreateAndPlayScreenPanel, UI);
+        New("Title", manager.WorldBuildPanels, UI, typeof(Text)).GetComponent<Text>().text = "Build your track";
+        GameObject tracks = New("TracksPanel", manager.WorldBuildPanels, UI);
         foreach (string piece in new[] { "Straight", "Curve_Left", "Curve_Right", "SemiCircleTrack" })
         {
             NewButton(piece, tracks, manager.FindTrackToHighlight, typeof(ButtonHighlighter));
@@ -257,7 +259,7 @@ public static class Program
         manager.BridgePart2Btn = NewButton("BridgePart2", tracks, manager.BridgeBtnPressed, typeof(ButtonHighlighter)).gameObject;
         manager.BridgePart2Btn.SetActive(false);
 
-        GameObject environment = New("EnvironmentBuildPanel", manager.WorldBuildPanels, typeof(RectTransform));
+        GameObject environment = New("EnvironmentBuildPanel", manager.WorldBuildPanels, UI);
         GameObject windmill = Prop("Windmill", typeof(RotatingObjects));
         windmill.GetComponent<RotatingObjects>().axis = new Vector3(0, 90, 0);
         manager.AllobjectsPanel = new[]
@@ -275,24 +277,23 @@ public static class Program
         NewButton("Back", null, manager.Back);
         NewButton("Home", null, manager.Home);
 
-        GameObject speed = New("SpeedController", null, typeof(SpeedController));
-        manager.speedcontroller = speed.GetComponent<SpeedController>();
-        manager.speedcontroller.levercam = New("LeverCam", speed, typeof(Camera)).GetComponent<Camera>();
-        manager.speedcontroller.levercam.orthographic = true;
-        manager.speedcontroller.levercam.transform.position = new Vector3(100, 5, -10);
-        GameObject meter = New("meter500", speed, typeof(BoxCollider2D), typeof(NTP));
+        SpeedController speed = manager.speedcontroller = New("SpeedController", null, typeof(SpeedController)).GetComponent<SpeedController>();
+        speed.levercam = New("LeverCam", speed.gameObject, typeof(Camera)).GetComponent<Camera>();
+        speed.levercam.orthographic = true;
+        speed.levercam.transform.position = new Vector3(100, 5, -10);
+        GameObject meter = New("meter500", speed.gameObject, typeof(BoxCollider2D), typeof(NTP));
         meter.transform.position = new Vector3(100, 5, 0);
         meter.GetComponent<BoxCollider2D>().size = new Vector2(4, 4);
         NTP ntp = meter.GetComponent<NTP>();
-        ntp.cam = manager.speedcontroller.levercam;
+        ntp.cam = speed.levercam;
         ntp.spritetexture = new Texture2D(128, 128);
         ntp.size = 1;
         ntp.offset = 1;
-        manager.speedcontroller.SpeedArrow = New("SpeedArrow", meter).transform;
-        manager.speedcontroller.SpeedArrow.localPosition = new Vector3(0, -1.5f, 0);
-        manager.speedcontroller.mouserotating = manager.MainCam.GetComponent<MouseRotating>();
-        manager.MainCam.GetComponent<MouseRotating>().speedcontroller = manager.speedcontroller;
-        speed.SetActive(false);
+        speed.SpeedArrow = New("SpeedArrow", meter).transform;
+        speed.SpeedArrow.localPosition = new Vector3(0, -1.5f, 0);
+        speed.mouserotating = manager.MainCam.GetComponent<MouseRotating>();
+        manager.MainCam.GetComponent<MouseRotating>().speedcontroller = speed;
+        speed.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -352,10 +353,10 @@ public static class Program
     /// </summary>
     static GameObject ObjectsPanel(string name, GameObject parent, EnvironmentSpawner spawner, params GameObject[] prefabs)
     {
-        GameObject panel = New(name, parent, typeof(RectTransform), typeof(Animator), typeof(ShowFinger));
+        GameObject panel = New(name, parent, UI, typeof(Animator), typeof(ShowFinger));
         panel.GetComponent<Animator>().events[("Open", true)] = "StartFingerAnim";
         panel.GetComponent<Animator>().events[("Open", false)] = "HideFinger";
-        New("Finger", panel, typeof(RectTransform), typeof(Image)).SetActive(false);
+        New("Finger", panel, UI, typeof(Image)).SetActive(false);
         foreach (GameObject prefab in prefabs)
         {
             Button button = NewButton(prefab.name, panel, null, typeof(SetLimit));
@@ -365,7 +366,7 @@ public static class Program
                 spawner.Spawn(prefab);
             };
             button.GetComponent<SetLimit>().Max = 3;
-            New("Count", button.gameObject, typeof(RectTransform), typeof(Text));
+            New("Count", button.gameObject, UI, typeof(Text));
         }
         return panel;
     }
