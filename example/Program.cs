@@ -333,7 +333,6 @@ public static class Program
     {
         GameObject prop = New(name, null, components.Concat(new[] { typeof(BoxCollider), typeof(Drag) }).ToArray());
         prop.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
-        Engine.Prefab(prop);
         return prop;
     }
 
@@ -343,7 +342,6 @@ public static class Program
         GameObject points = New("Points", balloon);
         New("Low", points).transform.position = new Vector3(0, 0.5f, 0);
         New("High", points).transform.position = new Vector3(0, 2, 0);
-        Engine.Prefab(balloon);
         balloon.GetComponent<PingPongMovement>().Points = points.transform;
         return balloon;
     }
@@ -359,6 +357,7 @@ public static class Program
         New("Finger", panel, UI, typeof(Image)).SetActive(false);
         foreach (GameObject prefab in prefabs)
         {
+            Engine.Prefab(prefab);
             Button button = NewButton(prefab.name, panel, null, typeof(SetLimit));
             button.onClick = () =>
             {
