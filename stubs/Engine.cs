@@ -402,7 +402,7 @@ namespace UnityEngine
             held = touchCount > 0 && touches[0].phase != TouchPhase.Ended;
             released = touchCount > 0 && touches[0].phase == TouchPhase.Ended;
             Vector3 at = touchCount > 0 ? touches[0].position : mousePosition;
-            mouseDelta = at - mousePosition;
+            mouseDelta = touchCount > 0 && touches[0].phase == TouchPhase.Began ? Vector2.zero : at - mousePosition;
             mousePosition = at;
         }
 

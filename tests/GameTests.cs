@@ -141,10 +141,11 @@ public class GameTests
     public void OneFingerPansAndTwoZoomWithinTheirLimits()
     {
         Game.ChooseMap();
-        Game.Play("down 400 240", "up", "down 300 240", "up");
-        Assert.Equal(-6, Game.Find("TopViewCam").transform.position.x, 2);
-        Game.Play("down 800 240", "up", "down 0 240", "up");
-        Assert.Equal(10, Game.Find("TopViewCam").transform.position.x, 2);
+        Game.Find("TopViewCam").transform.position = new Vector3(3, 20, 2);
+        Game.Play("down 400 240", "move 350 240", "move 300 240", "up");
+        Assert.Equal(new Vector3(7, 20, 2).ToString(), Game.Find("TopViewCam").transform.position.ToString());
+        Game.Play("down 0 240", "move 800 240", "up");
+        Assert.Equal(-10, Game.Find("TopViewCam").transform.position.x, 2);
         Game.Play("pinch 20");
         Assert.Equal(50, Game.Get<Camera>("TopViewCam").fieldOfView, 2);
         Game.Play("pinch -100");

@@ -16,7 +16,7 @@ public class Panning : MonoBehaviour {
     {
 		if (Input.touchCount > 0)
 		{
-			if ( Input.GetTouch(0).phase == TouchPhase.Began)
+			if ( Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(0).phase == TouchPhase.Moved)
 			{
         		BeginPanning();
 			}
@@ -42,8 +42,8 @@ public class Panning : MonoBehaviour {
 		    EnvironmentSpawner.Env_Spawner.ObjectDragging(false);
         }
 
-		x -= Input.GetAxis("Mouse X") * horizontalSpeed * Time.deltaTime;
-        y -= Input.GetAxis("Mouse Y") * verticalSpeed * Time.deltaTime;
+		x = transform.position.x - Input.GetAxis("Mouse X") * horizontalSpeed * Time.deltaTime;
+        y = transform.position.z - Input.GetAxis("Mouse Y") * verticalSpeed * Time.deltaTime;
             
 		x = Mathf.Clamp(x, minX_PanLimit, maxX_PanLimit);
         y = Mathf.Clamp(y, minY_PanLimit, maxY_PanLimit);	
