@@ -18,7 +18,7 @@ public class Panning : MonoBehaviour {
 		{
 			if ( Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(0).phase == TouchPhase.Moved)
 			{
-        		BeginPanning();
+        		Pan();
 			}
 
 		}
@@ -35,7 +35,7 @@ public class Panning : MonoBehaviour {
 				
     }
 
-	private void BeginPanning()
+	private void Pan()
 	{
         if( EnvironmentSpawner.Env_Spawner )
         {
