@@ -1,4 +1,4 @@
-// The Game scene's jobs: the map, the track, the objects, the top view, the train's run, its lever and camera, Back and Home.
+// What the Game scene does: the map, the track, the objects, the top view, the train's run, its lever and camera, Back and Home.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;

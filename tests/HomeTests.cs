@@ -1,4 +1,4 @@
-// The Home scene's jobs: the interstitial, Play, the exit flow, the cross-promotion banner, its parental gate, and the ad scripts.
+// What the Home scene does: the interstitial, Play, the exit flow, the cross-promotion banner, its parental gate, and the ad scripts.
 using System;
 using System.Linq;
 using GoogleMobileAds.Api;
